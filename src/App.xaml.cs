@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace JallaLio
+{
+    public partial class App : Application
+    {
+    }
+}
