@@ -1,0 +1,15 @@
+/*
+ * Stand-in for the table of strings that this code hides from a reader. The hidden strings are not
+ * recovered: every key gives the composite format "{0}", so each call site still formats and shows
+ * its own value.
+ */
+namespace zbOIAwb3W3xWKox6mg
+{
+    internal static class StringResources
+    {
+        internal static string qSpa7K0b1t(int key)
+        {
+            return "{0}";
+        }
+    }
+}
