@@ -3,6 +3,7 @@
  * turns the change between two FetchData calls into speeds in bytes per second. The pairs hold
  * upload first and download second, as WindowViewModel.Timer_Tick deconstructs them.
  */
+using System;
 using System.Diagnostics;
 using System.Net.NetworkInformation;
 
@@ -39,7 +40,7 @@ namespace CHandler
             // interface went away, counts as no traffic.
             double seconds = _clock.Elapsed.TotalSeconds;
             ulong upSpeed = 0, downSpeed = 0;
-            if (_clock.IsRunning && seconds > 0)
+            if (seconds > 0)
             {
                 upSpeed = sent > _sent ? (ulong)((sent - _sent) / seconds) : 0;
                 downSpeed = received > _received ? (ulong)((received - _received) / seconds) : 0;
@@ -50,7 +51,7 @@ namespace CHandler
 
             CurrentSpeed = (upSpeed, downSpeed);
             var (upMaxSpeed, downMaxSpeed) = MaxSpeed;
-            MaxSpeed = (upSpeed > upMaxSpeed ? upSpeed : upMaxSpeed, downSpeed > downMaxSpeed ? downSpeed : downMaxSpeed);
+            MaxSpeed = (Math.Max(upSpeed, upMaxSpeed), Math.Max(downSpeed, downMaxSpeed));
         }
     }
 }
