@@ -22,22 +22,22 @@ namespace JallaLio
             double num = bytes;
             if (bytes < 1024)
             {
-                return string.Format(zbOIAwb3W3xWKox6mg.StringResources.qSpa7K0b1t(418), bytes);
+                return string.Format(StringResources.GetString(418), bytes);
             }
             // Each step divides by 1024. For example, 1,572,864 passes the KB check and formats as
             // 1.5 in the MB branch. Values of 1024 GB or more stay in the last format.
             num /= 1024.0;
             if (num < 1024.0)
             {
-                return string.Format(zbOIAwb3W3xWKox6mg.StringResources.qSpa7K0b1t(436), num);
+                return string.Format(StringResources.GetString(436), num);
             }
             num /= 1024.0;
             if (num < 1024.0)
             {
-                return string.Format(zbOIAwb3W3xWKox6mg.StringResources.qSpa7K0b1t(468), num);
+                return string.Format(StringResources.GetString(468), num);
             }
             num /= 1024.0;
-            return string.Format(zbOIAwb3W3xWKox6mg.StringResources.qSpa7K0b1t(500), num);
+            return string.Format(StringResources.GetString(500), num);
         }
     }
 }

@@ -3,11 +3,11 @@
  * recovered: every key gives the composite format "{0}", so each call site still formats and shows
  * its own value.
  */
-namespace zbOIAwb3W3xWKox6mg
+namespace JallaLio
 {
     internal static class StringResources
     {
-        internal static string qSpa7K0b1t(int key)
+        internal static string GetString(int key)
         {
             return "{0}";
         }

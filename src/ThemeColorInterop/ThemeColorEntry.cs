@@ -115,7 +115,7 @@ namespace ThemeColorInterop
             {
                 // The unmanaged copy is freed in the finally block whether OpenThemeData returns
                 // or the failure check throws.
-                intPtr = Marshal.StringToHGlobalUni(zbOIAwb3W3xWKox6mg.StringResources.qSpa7K0b1t(34) + name);
+                intPtr = Marshal.StringToHGlobalUni(JallaLio.StringResources.GetString(34) + name);
                 num = UxThemeNative.OpenThemeData(intPtr);
                 // uint.MaxValue is the only failure value checked. Any other result is passed on
                 // as the colour type.
