@@ -24,7 +24,7 @@ namespace ThemeColorInterop
             [DllImport("uxtheme.dll", EntryPoint = "#95", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
             public static extern uint GetThemeColor(uint colorSet, uint colorType, bool ignoreHighContrast, uint cacheMode);
             [DllImport("uxtheme.dll", EntryPoint = "#96", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
-            public static extern uint OpenThemeData(IntPtr name);
+            public static extern uint GetColorTypeFromName(IntPtr name);
             [DllImport("uxtheme.dll", EntryPoint = "#100", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
             public static extern IntPtr GetThemeNamePointer(uint index);
         }
@@ -73,7 +73,7 @@ namespace ThemeColorInterop
             // An index past the end is clamped to the last entry, so 7 with 5 entries selects
             // entry 4. With no entries the clamp gives -1 and the lookup throws.
             uint index = UxThemeNative.GetCurrentThemeIndex(false, false);
-            SetCurrent(GetAll()[Math.Min((long)index, (long)(GetAll().Length - 1))]);
+            SetCurrent(GetAll()[Math.Min((long)index, GetAll().Length - 1)]);
             return current;
         }
 
@@ -109,39 +109,39 @@ namespace ThemeColorInterop
         [SpecialName]
         public Color ResolveColor(string name)
         {
-            IntPtr intPtr = IntPtr.Zero;
-            uint num;
+            IntPtr namePointer = IntPtr.Zero;
+            uint colorType;
             try
             {
-                // The unmanaged copy is freed in the finally block whether OpenThemeData returns
-                // or the failure check throws.
-                intPtr = Marshal.StringToHGlobalUni(JallaLio.StringResources.GetString(34) + name);
-                num = UxThemeNative.OpenThemeData(intPtr);
+                // The unmanaged copy is freed in the finally block whether GetColorTypeFromName
+                // returns or the failure check throws.
+                namePointer = Marshal.StringToHGlobalUni(JallaLio.StringResources.GetString(34) + name);
+                colorType = UxThemeNative.GetColorTypeFromName(namePointer);
                 // uint.MaxValue is the only failure value checked. Any other result is passed on
                 // as the colour type.
-                if (num == uint.MaxValue)
+                if (colorType == uint.MaxValue)
                 {
                     throw new InvalidOperationException();
                 }
             }
             finally
             {
-                if (intPtr != IntPtr.Zero)
+                if (namePointer != IntPtr.Zero)
                 {
-                    Marshal.FreeHGlobal(intPtr);
+                    Marshal.FreeHGlobal(namePointer);
                 }
             }
-            return ToColor(num);
+            return ToColor(colorType);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         [SpecialName]
         public Color ToColor(uint colorType)
         {
-            uint num = UxThemeNative.GetThemeColor(colorSet, colorType, false, 0u);
+            uint color = UxThemeNative.GetThemeColor(colorSet, colorType, false, 0u);
             // The native value holds alpha in the top byte and red in the lowest byte. So
             // 0x80332211 gives A 0x80, R 0x11, G 0x22, B 0x33.
-            return Color.FromArgb((byte)((num & 0xFF000000u) >> 24), (byte)(num & 0xFF), (byte)((num & 0xFF00) >> 8), (byte)((num & 0xFF0000) >> 16));
+            return Color.FromArgb((byte)((color & 0xFF000000u) >> 24), (byte)(color & 0xFF), (byte)((color & 0xFF00) >> 8), (byte)((color & 0xFF0000) >> 16));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -154,21 +154,21 @@ namespace ThemeColorInterop
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<string> GetThemeNames()
         {
-            List<string> list = new List<string>();
+            List<string> names = new List<string>();
             // Every index from 0 to 4094 is probed. Null results are skipped, so the list holds
             // only the indices that resolved.
-            for (uint num = 0u; num < 4095; num++)
+            for (uint index = 0u; index < 4095; index++)
             {
-                IntPtr intPtr = UxThemeNative.GetThemeNamePointer(num);
-                if (!(intPtr == IntPtr.Zero))
+                IntPtr namePointer = UxThemeNative.GetThemeNamePointer(index);
+                if (namePointer != IntPtr.Zero)
                 {
                     // The returned pointer refers to a pointer to a UTF-16 string, so it is
                     // dereferenced twice.
-                    IntPtr intPtr2 = (IntPtr)Marshal.PtrToStructure(intPtr, typeof(IntPtr));
-                    list.Add(Marshal.PtrToStringUni(intPtr2));
+                    IntPtr name = (IntPtr)Marshal.PtrToStructure(namePointer, typeof(IntPtr));
+                    names.Add(Marshal.PtrToStringUni(name));
                 }
             }
-            return list;
+            return names;
         }
     }
 }
