@@ -18,12 +18,11 @@ namespace JallaLio
         /// </summary>
         public override object ProvideValue(IServiceProvider serviceProvider)
         {
-            T val = Converter;
-            if ((object)val == null)
+            if (Converter == null)
             {
-                val = (Converter = new T());
+                Converter = new T();
             }
-            return val;
+            return Converter;
         }
     }
 }

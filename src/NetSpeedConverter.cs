@@ -8,8 +8,7 @@ namespace JallaLio
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // A null value, or any value that is not a ulong, is shown as 0 bytes.
-            ulong? num = value as ulong?;
-            return FormatUSize(num ?? 0);
+            return FormatUSize(value as ulong? ?? 0);
         }
 
         public override object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -19,25 +18,25 @@ namespace JallaLio
 
         public static string FormatUSize(ulong bytes)
         {
-            double num = bytes;
+            double size = bytes;
             if (bytes < 1024)
             {
                 return string.Format(StringResources.GetString(418), bytes);
             }
             // Each step divides by 1024. For example, 1,572,864 passes the KB check and formats as
             // 1.5 in the MB branch. Values of 1024 GB or more stay in the last format.
-            num /= 1024.0;
-            if (num < 1024.0)
+            size /= 1024.0;
+            if (size < 1024.0)
             {
-                return string.Format(StringResources.GetString(436), num);
+                return string.Format(StringResources.GetString(436), size);
             }
-            num /= 1024.0;
-            if (num < 1024.0)
+            size /= 1024.0;
+            if (size < 1024.0)
             {
-                return string.Format(StringResources.GetString(468), num);
+                return string.Format(StringResources.GetString(468), size);
             }
-            num /= 1024.0;
-            return string.Format(StringResources.GetString(500), num);
+            size /= 1024.0;
+            return string.Format(StringResources.GetString(500), size);
         }
     }
 }
