@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Media;
@@ -12,7 +11,6 @@ namespace ThemeColorInterop
     /// One entry per index reported by GetThemeCount. A shared static table is built on first use,
     /// and SelectCurrent marks at most one entry as active.
     /// </summary>
-    [DefaultMember("Item")]
     internal class ThemeColorEntry
     {
         private static class UxThemeNative
@@ -39,7 +37,6 @@ namespace ThemeColorInterop
         private bool isActive;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [SpecialName]
         public static ThemeColorEntry[] GetAll()
         {
             // The table is built once and then reused for the life of the process. Later changes
@@ -60,14 +57,12 @@ namespace ThemeColorInterop
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [SpecialName]
         private static void SetAll(ThemeColorEntry[] value)
         {
             entries = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [SpecialName]
         public static ThemeColorEntry SelectCurrent()
         {
             // An index past the end is clamped to the last entry, so 7 with 5 entries selects
@@ -78,7 +73,6 @@ namespace ThemeColorInterop
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [SpecialName]
         private static void SetCurrent(ThemeColorEntry value)
         {
             // The previous entry is cleared before the new one is set, so only one entry reports
@@ -92,21 +86,18 @@ namespace ThemeColorInterop
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [SpecialName]
         public bool IsActive()
         {
             return isActive;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [SpecialName]
         private void SetActive(bool value)
         {
             isActive = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [SpecialName]
         public Color ResolveColor(string name)
         {
             IntPtr namePointer = IntPtr.Zero;
@@ -135,7 +126,6 @@ namespace ThemeColorInterop
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [SpecialName]
         public Color ToColor(uint colorType)
         {
             uint color = UxThemeNative.GetThemeColor(colorSet, colorType, false, 0u);
